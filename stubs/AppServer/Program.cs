@@ -9,7 +9,8 @@ using KNmRecinBD.ServiceReference;
 
 namespace AppServer
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // IncludeExceptionDetailInFaults: without it Mono sends a generic text in place of a FaultException's own.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class AppServerService : IAppServerService
     {
         public static string Service, User, Password;
