@@ -184,15 +184,15 @@ namespace KNmRecinBD
         {
             object[] data_in = new object[1];
 
-            // A DBNull input becomes { "" }. Any other value must already be an object array, or
-            // the cast throws InvalidCastException, which is reported through the general handler.
-            if (Data is DBNull)
-                data_in[0] = "";
-            else
-                data_in = (object[])Data;
-
             try
             {
+                // A DBNull input becomes { "" }. Any other value must already be an object array, or
+                // the cast throws InvalidCastException, which is reported through the general handler.
+                if (Data is DBNull)
+                    data_in[0] = "";
+                else
+                    data_in = (object[])Data;
+
                 return com.AS_DataRequest(ProviderName, data_in);
             }
             catch (FaultException ex)
