@@ -383,8 +383,10 @@ namespace KNmRecinBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // This replaces the channel reference but does not close the earlier one. The values
+            // The earlier channel, open or faulted, is aborted before it is replaced. The values
             // are saved first so InicializaServer can rebuild with the same arguments.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IAppServerService>(valueA,valueB).Channel;
         }
 
