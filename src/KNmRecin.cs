@@ -15,7 +15,7 @@ namespace KNmRecinBD
     [ComVisible(true)]
     public interface IKNmRecin
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string serverAddress, string serviceName);
 
         int ProgramLogin(Object p_data_in, out object p_data_out, out string p_txtError);
 
@@ -69,8 +69,8 @@ namespace KNmRecinBD
         /// These hold the connection arguments from the last Set_Appserver, so a reconnect uses the
         /// same server.
         /// </summary>
-        String g_valueA;
-        String g_valueB;
+        String g_serverAddress;
+        String g_serviceName;
 
         // Mensaje que se lanza por exception del server tambien se dice que truena por tiempo de sesion
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
@@ -362,11 +362,11 @@ namespace KNmRecinBD
         /// <summary>
         /// Reconnects and logs in again. The contract requires a session, so a new channel starts
         /// with no login. This only works after Set_Appserver and ProgramLogin have both run once,
-        /// because it replays g_valueA, g_valueB and g_data_in.
+        /// because it replays g_serverAddress, g_serviceName and g_data_in.
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_serverAddress, g_serviceName);
             int retorno;
             // ProgramLogin turns communication and timeout errors into a return value of 0 with
             // the text in g_Txterror. A login that still cannot reach the server therefore does
@@ -379,15 +379,15 @@ namespace KNmRecinBD
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string serverAddress, string serviceName)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_serverAddress = serverAddress;
+            g_serviceName = serviceName;
             // The earlier channel, open or faulted, is aborted before it is replaced. The values
             // are saved first so InicializaServer can rebuild with the same arguments.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<IAppServerService>(valueA,valueB).Channel;
+            com = new ServiceWrapper<IAppServerService>(serverAddress,serviceName).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
