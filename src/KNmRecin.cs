@@ -367,11 +367,10 @@ namespace KNmRecinBD
         private void InicializaServer()
         {
             Set_Appserver(g_serverAddress, g_serviceName);
-            int retorno;
             // ProgramLogin turns communication and timeout errors into a return value of 0 with
             // the text in g_Txterror. A login that still cannot reach the server therefore does
             // not throw here, and the retried call after it fails instead.
-            retorno = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
+            int retorno = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             
             // Only a return value of 1 is treated as a rejected login. Its error text is raised to
             // the COM caller.
@@ -426,8 +425,7 @@ namespace KNmRecinBD
             try
             {
                 object[] data_out;
-                int retorno = 0;
-                retorno = com.Generic(data_in, out data_out);
+                int retorno = com.Generic(data_in, out data_out);
                 pDataOUT = data_out;
                 return retorno;
             }
@@ -544,10 +542,8 @@ namespace KNmRecinBD
             try
             {
                 object[] data_in = (object[])pDataIN;
-                int retorno;
 
-                retorno = com.GenerarRMT(data_in);
-                return retorno;
+                return com.GenerarRMT(data_in);
             }
             catch (FaultException ex)
             {
